@@ -58,6 +58,8 @@ public class TagCollider : SuperCollider {
             this.audioPlayer = audioPlayerObject.GetComponent<AudioPlayer>();
         }
 
+        mediaPlayerForTag = bigVideoPanel.GetComponentInChildren<MediaPlayer>(true);
+
         GameObject gameDataObject = GameObject.Find("GameData");
         if (gameDataObject != null)
         {

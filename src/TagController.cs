@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using LitJson;
 
 using Data;
+using Helper;
 
 /// <summary>
 /// Timed info tag placed on the sphere by pos_x and pos_y, removed after countdown_limit seconds of
