@@ -140,6 +140,7 @@ namespace UnityEngine
         internal override void destroy()
         {
             base.destroy();
+            foreach (Component c in components) c.destroyed = true;
             Host.objects.Remove(this);
             foreach (Transform child in transform.children.ToList()) child.gameObject.destroy();
             if (transform.parent != null) transform.parent.children.Remove(transform);
