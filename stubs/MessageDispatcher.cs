@@ -33,6 +33,8 @@ namespace com.ootii.Messages
 
         public static void ClearListeners() { listeners.Clear(); }
 
+        internal static void reset() { listeners.Clear(); delayed.Clear(); }
+
         public static void SendMessage(string type, float delay) { SendMessageData(type, null, delay); }
 
         public static void SendMessageData(string type, object data, float delay)

@@ -52,6 +52,8 @@ namespace Ucss
                 return request.id;
             }
 
+            internal static void reset() { requests.Clear(); }
+
             internal static void tick()
             {
                 foreach (Request r in requests.ToList())

@@ -332,7 +332,9 @@ namespace UnityEngine
             foreach (GameObject g in objects.ToList()) Object.Destroy(g);
             invokes.Clear(); routines.Clear(); errors.Clear();
             pendingScene = null;
-            com.ootii.Messages.MessageDispatcher.ClearListeners();
+            gazeFrom = gazeAt = null;
+            com.ootii.Messages.MessageDispatcher.reset();
+            Ucss.UCSS.HTTP.reset();
             PlayerPrefs.load();
         }
 
