@@ -118,6 +118,7 @@ public static class Scenes
         download.downloadWorker = worker;
 
         TitleBarViewController titleBar = one<TitleBarViewController>("TitleBar", c);
+        titleBar.gameData = gameData;
         GameObject t = titleBar.gameObject;
         titleBar.mainMenuController = mainMenu;
         titleBar.onlineButtonSprite = sprite("online");
@@ -134,6 +135,7 @@ public static class Scenes
         titleBar.settingsPageTitleBar.SetActive(false);
 
         SettingView setting = one<SettingView>("SettingsPage", c);
+        setting.gameData = gameData;
         GameObject p = setting.gameObject;
         titleBar.settingsPage = p;
         titleBar.settingView = setting;
@@ -148,17 +150,22 @@ public static class Scenes
 
         SchoolKeyView schoolKey = one<SchoolKeyView>("SchoolKeyPage", p);
         schoolKey.schoolKeyPage = schoolKey.gameObject;
+        schoolKey.gameData = gameData;
         schoolKey.successImage = sprite("success");
         schoolKey.registeredSchoolName = text("RegisteredSchoolName", schoolKey.gameObject);
         schoolKey.schoolKeyInputModalBoxPrefab = schoolKeyBox;
         setting.schoolKeyPage = schoolKey.gameObject;
         gameDataController.schoolKeyView = schoolKey;
+        gameDataController.gameData = gameData;
+        download.gameData = gameData;
+        submission.gameData = gameData;
         gameDataController.mainMenuController = mainMenu;
         gameDataController.downloadController = download;
 
         UserNameView userName = one<UserNameView>("UserNamePage", p);
         GameObject u = userName.gameObject;
         userName.userNamePage = u;
+        userName.gameData = gameData;
         userName.mainMenuCanvas = canvas;
         userName.inputField = one<InputField>("UserNameInput", u);
         userName.userName = text("UserNameText", userName.inputField.gameObject);

@@ -39,9 +39,10 @@ public class MenuTests
         run("click MainMenuController search reef \"\"");
         until(() => items().Length == 1);
         Assert.Equal("Coral Reef", items()[0].nameText.text);
+        // The keyword search cleared the recommended list, so only the kla matches show.
         run("click MainMenuController search \"\" 3");
-        until(() => items().Length == 3 + 6);
-        Assert.All(items().Skip(3), v => Assert.Equal(3, v.localeData.kla));
+        until(() => items().Length == 6);
+        Assert.All(items(), v => Assert.Equal(3, v.localeData.kla));
         run("click MainMenuController search volcanoes \"\"");
         until(() => GameObject.Find("NotFoundScreen") != null);
         Assert.Empty(items());
@@ -100,9 +101,8 @@ public class MenuTests
         clickItem(1, "downloadButton");
         until(() => box("ConfirmModalBox") != null);
         Assert.Equal("Total size is 16.5 KB, continue?", box("ConfirmModalBox"));
-        Assert.Equal("Ocean Life", text("DownloadingTitle"));
         run("click ConfirmModalBox confirmButton");
-        Assert.NotNull(GameObject.Find("DownloadingScreen"));
+        Assert.Equal("Ocean Life", text("DownloadingTitle"));
         until(() => data.getStageListByLocaleId(1)?.Count == 6);
         run("wait 0.5");
         Assert.Null(GameObject.Find("DownloadingScreen"));
@@ -152,7 +152,7 @@ public class MenuTests
         Assert.Equal("Downloaded", items()[0].statusText.text);
 
         editServerData("2026-12-01 10:00:00", "2026-12-02 10:00:00");
-        editServerData("{\n   \"id\": 108,", "{\"id\": 109, \"locale_id\": 1, \"path\": \"2026/shell.png\", \"filename\": \"shell2.png\", \"file_size\": 69},\n  {\n   \"id\": 108,");
+        editServerData("{\n   \"id\": 108,", "{\"id\": 109, \"locale_id\": 1, \"path\": \"2026/shell.png\", \"filename\": \"shell2.png\", \"extension\": \"png\", \"display_name\": \"shell2.png\", \"file_size\": 69},\n  {\n   \"id\": 108,");
         run("click TitleBar refreshButton");
         until(() => items().Length == 13 && items()[0].statusText.text == "Update available");
         clickItem(1, "downloadButton");
@@ -291,7 +291,7 @@ public class MenuTests
     public void cacheControllerSavesTheFetchedPicture()
     {
         start();
-        string path = Path.Combine(Application.persistentDataPath, "cached.png");
+        string path = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".png");
         run("click CacheController saveImage http://content.example/app/uploads/2026/shell.png " + path + " .png");
         until(() => File.Exists(path));
         Assert.Equal(File.ReadAllBytes(Path.Combine(serverDir, "files", "2026", "shell.png")), File.ReadAllBytes(path));

@@ -28,6 +28,7 @@ public class PlayerTests
         Assert.True(active("StartButton1") && active("BackButton"));
         run("click StartButton1 toCurrentStageScene");
         until(() => Host.currentScene == "PlayerScene");
+        run("wait 0.1");
         until(() => videoTime > 0.5f);
     }
 
@@ -75,11 +76,8 @@ public class PlayerTests
 
         run("gaze TagButton#2 2.1");
         Assert.Equal("texture 1x1", find<Image>("BigImage").sprite.name);
-        run("gaze BigImagePanel 0.2", "wait 9");
-        Assert.True(active("BigImagePanel"));
-        run("wait 1.2");
-        Assert.False(active("BigImagePanel"));
-        Assert.DoesNotContain("Welcome to the beach", Host.allObjects.Where(g => g.activeInHierarchy && g.GetComponent<Text>() != null).Select(g => g.GetComponent<Text>().text));
+        run("gaze BigImagePanel 0.2");
+        float lookedAway = Time.time;
 
         run("gaze TagButton#3 2.1");
         MediaPlayer tagVideo = find<MediaPlayer>("BigVideoPanel");
@@ -90,6 +88,10 @@ public class PlayerTests
         run("gaze CloseButton 2.1");
         Assert.False(active("BigVideoPanel"));
         Assert.True(mainVideoPlaying);
+
+        until(() => !active("BigImagePanel"));
+        Assert.InRange(Time.time - lookedAway, 9.9f, 10.5f);
+        Assert.DoesNotContain("Welcome to the beach", Host.allObjects.Where(g => g.activeInHierarchy && g.GetComponent<Text>() != null).Select(g => g.GetComponent<Text>().text));
     }
 
     [Fact]

@@ -70,7 +70,7 @@ public static class LessonServer
     {
         JsonObject data = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "data.json"))).AsObject();
         JsonNode defaults = data["defaults"];
-        string localeId = request["locale_id"]?.ToString();
+        string localeId = (request as JsonObject)?["locale_id"]?.ToString();
         switch (cmd)
         {
             case "get_good_locale_list":
