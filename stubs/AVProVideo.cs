@@ -14,7 +14,6 @@ namespace RenderHeads.Media.AVProVideo
         public bool IsPlaying() { return playing; }
         public bool IsFinished() { return finished; }
         public float GetCurrentTimeMs() { return timeMs; }
-        public float GetDurationMs() { return durationMs; }
         public void Seek(float ms) { timeMs = Math.Max(0, Math.Min(ms, durationMs)); finished = false; }
     }
 

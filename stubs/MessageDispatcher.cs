@@ -7,7 +7,6 @@ namespace com.ootii.Messages
 {
     public interface IMessage
     {
-        string Type { get; }
         object Data { get; }
     }
 

@@ -220,13 +220,6 @@ namespace UnityEngine
             if (gameObject.activeInHierarchy) Host.awake(gameObject);
         }
 
-        public void SetAsLastSibling()
-        {
-            if (parent == null) return;
-            parent.children.Remove(this);
-            parent.children.Add(this);
-        }
-
         public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }
 
         public void LookAt(Vector3 target)

@@ -250,12 +250,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Sprite(string name) { this.name = name; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite("texture " + texture.width + "x" + texture.height) { texture = texture };
+            return new Sprite("texture " + texture.width + "x" + texture.height);
         }
     }
 
