@@ -82,6 +82,8 @@ public class ControlPanelCollider : SuperCollider {
                     // every fill.
                     player.Pause();
                     player.Stop();
+                    playing = false;
+                    buttonPlayOrPause.GetComponent<Image>().sprite = playButtonSprite;
                     GameObject tempEndControlPanel = Instantiate(endControlPanel);
                     tempEndControlPanel.transform.position = this.transform.position;
                     tempEndControlPanel.transform.LookAt(GameObject.Find("Main Camera").GetComponent<Transform>().position);

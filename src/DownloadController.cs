@@ -35,6 +35,12 @@ public class DownloadController : MonoBehaviour {
 		MessageDispatcher.AddListener("DOWNLOAD_ERROR" , OnDownloadFileError);
 	}
 
+	private void OnDestroy () {
+		MessageDispatcher.RemoveListener("DOWNLOAD_PROGRESS" , OnDownloadFileProgress);
+		MessageDispatcher.RemoveListener("DOWNLOAD_FINISHED" , OnDownloadFileFinished);
+		MessageDispatcher.RemoveListener("DOWNLOAD_ERROR" , OnDownloadFileError);
+	}
+
 
 	// Use this for initialization
 	private void Start () {
@@ -223,7 +229,8 @@ public class DownloadController : MonoBehaviour {
 	}
 
 	private void OnDownloadFileError(IMessage rMessage) {
-		MessageDispatcher.SendMessageData("DOWNLOAD_FINISHED", null, 0);
+		haltDownloading();
+		ModalBoxView.popWarningModalBox(mainMenuController.mainMenuCanvas.transform, "Download failed!");
 	}
 
 

@@ -52,6 +52,11 @@ public class DownloadWorker : MonoBehaviour
             {
                 fileStream.Close();
             }
+            // Past the header the socket is closed here; StartDownload closes it on a halt before.
+            if (state == STATE_DOWNLOADING)
+            {
+                client.Close();
+            }
             state = STATE_FINISHED;
         }
 
@@ -64,6 +69,15 @@ public class DownloadWorker : MonoBehaviour
                     read = networkStream.Read(buffer, 0, buffer.Length);
                     fileStream.Write(buffer, 0, read);
                     bytesLoaded += read;
+                }
+                // Readable with nothing to read: the server closed the connection before the end.
+                if (bytesLoaded < bytesTotal && client.Poll(0, SelectMode.SelectRead) && !networkStream.DataAvailable)
+                {
+                    fileStream.Close();
+                    client.Close();
+                    state = STATE_ERR;
+                    MessageDispatcher.SendMessageData("DOWNLOAD_ERROR", null, 0);
+                    return;
                 }
                 MessageDispatcher.SendMessageData("DOWNLOAD_PROGRESS", null, 0);
             }
@@ -154,11 +168,13 @@ public class DownloadWorker : MonoBehaviour
 
         if (haltDownloading)
         {
+            client.Close();
             state = STATE_FINISHED;
             yield break;
         }
         else if (!httpStateCode.Equals("200"))
         {
+            client.Close();
             MessageDispatcher.SendMessageData("DOWNLOAD_ERROR", null, 0);
             state = STATE_ERR;
             yield break;
@@ -170,6 +186,14 @@ public class DownloadWorker : MonoBehaviour
 
 
         Regex reContentLength = new Regex(@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase);
+        // Without a Content-Length (a chunked reply, say) the end of the file can't be told.
+        if (!reContentLength.IsMatch(response))
+        {
+            client.Close();
+            state = STATE_ERR;
+            MessageDispatcher.SendMessageData("DOWNLOAD_ERROR", null, 0);
+            yield break;
+        }
         bytesTotal = (int)uint.Parse(reContentLength.Match(response).Value);
 
 

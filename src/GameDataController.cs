@@ -34,6 +34,17 @@ public class GameDataController : MonoBehaviour
         MessageDispatcher.AddListener("POST_COMPLETED_get_school_by_key", OnSchoolDataArrived);
     }
 
+    void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("ALL_COMPLETED_get_locale_list", OnLocaleDataArrivedForAll);
+        MessageDispatcher.RemoveListener("PAGING_COMPLETED_get_locale_list", OnLocaleDataArrivedForPaging);
+        MessageDispatcher.RemoveListener("POST_COMPLETED_get_locale_list", OnLocaleDataArrived);
+        MessageDispatcher.RemoveListener("POST_COMPLETED_get_good_locale_list", OnGoodLocaleDataArrived);
+        MessageDispatcher.RemoveListener("POST_COMPLETED_get_file_list_by_locale_id", OnFileListArrived);
+        MessageDispatcher.RemoveListener("POST_COMPLETED_get_stage_list_by_locale_id", OnStageListArrived);
+        MessageDispatcher.RemoveListener("POST_COMPLETED_get_school_by_key", OnSchoolDataArrived);
+    }
+
     // Use this for initialization
     void Start()
     {

@@ -31,6 +31,7 @@ public class MCController : SuperPlaybackItem
 
     bool isCorrect = false;
     bool isAnswered = false;
+    bool isFinished = false;
     int chosenAnswer;
     List<int> correctAnswersList = new List<int>();
 
@@ -85,7 +86,7 @@ public class MCController : SuperPlaybackItem
         }
 
         // A negative triggerMode means unlimited tries, so only a correct answer ends it.
-        if (isCorrect || (triggerMode >= 0 && retryCount > triggerMode))
+        if (!isFinished && (isCorrect || (triggerMode >= 0 && retryCount > triggerMode)))
         {
             finishMC();
         }
@@ -94,6 +95,7 @@ public class MCController : SuperPlaybackItem
 
     void finishMC()
     {
+        isFinished = true;
         // Colliders go off at once so no further gaze answers arrive during the three-second hide
         // delay.
         for (int i = 0; i < mcBox.Length; i++)

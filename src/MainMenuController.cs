@@ -22,6 +22,12 @@ public class MainMenuController : MonoBehaviour
         MessageDispatcher.AddListener("LOCALE_SCROLL_VIEW_DATA_READY", OnLocaleDataUpdated);
     }
 
+    void OnDestroy()
+    {
+        MessageDispatcher.RemoveListener("LOCALE_SCROLL_VIEW_PAGING_READY", OnLocalePagingUpdated);
+        MessageDispatcher.RemoveListener("LOCALE_SCROLL_VIEW_DATA_READY", OnLocaleDataUpdated);
+    }
+
     // Use this for initialization
     void Start()
     {

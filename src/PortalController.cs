@@ -51,9 +51,9 @@ public class PortalController : SuperPlaybackItem
             JsonData jsonData = JsonMapper.ToObject(payload);
             if (jsonData["portal_arr"].Count > 0)
             {
-                for (int i = 0; i < this.stageIdArray.Length; i++)
+                for (int i = 0; i < this.stageIdArray.Length && i < jsonData["portal_arr"].Count; i++)
                 {
-                    // Reads four entries, so portal_arr must hold at least four.
+                    // Reads up to four entries; the slots past the end keep stage id 0.
                     this.stageIdArray[i] = Convertor.JSONData2Long(jsonData["portal_arr"][i]["stage_id"]);
                 }
                 if (this.gameData != null)

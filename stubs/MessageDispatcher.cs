@@ -30,6 +30,11 @@ namespace com.ootii.Messages
             listeners[type].Add(handler);
         }
 
+        public static void RemoveListener(string type, MessageHandler handler)
+        {
+            if (listeners.ContainsKey(type)) listeners[type].Remove(handler);
+        }
+
         public static void ClearListeners() { listeners.Clear(); }
 
         internal static void reset() { listeners.Clear(); delayed.Clear(); }

@@ -139,6 +139,11 @@ namespace UnityEngine
 
         internal override void destroy()
         {
+            // OnDestroy for each script that had its Awake, as Unity does.
+            foreach (MonoBehaviour m in components.OfType<MonoBehaviour>().ToList())
+            {
+                if (m.awoken) Host.call(m, "OnDestroy");
+            }
             base.destroy();
             foreach (Component c in components) c.destroyed = true;
             Host.objects.Remove(this);

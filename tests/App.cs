@@ -3,6 +3,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Data;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,6 +18,7 @@ public static class App
 {
     public static readonly string serverDir = Path.Combine(Path.GetTempPath(), "lesson-server-" + Guid.NewGuid().ToString("N"));
     static readonly string sourceDir;
+    static Microsoft.AspNetCore.Builder.WebApplication server;
 
     static App()
     {
@@ -26,7 +31,39 @@ public static class App
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
-        LessonServer.start(serverDir, "http://localhost:80");
+        server = LessonServer.start(serverDir, "http://localhost:80");
+    }
+
+    /// <summary>Runs during with a bare server on port 80 in place of the lesson server: it answers each request with reply and closes.</summary>
+    public static void withBareServer(string reply, Action during)
+    {
+        server.StopAsync().Wait();
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 80);
+        listener.Start();
+        Task.Run(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        string request = "";
+                        int b;
+                        while (!request.EndsWith("\r\n\r\n") && (b = stream.ReadByte()) >= 0) request += (char)b;
+                        stream.Write(Encoding.ASCII.GetBytes(reply));
+                    }
+                }
+            }
+            catch (Exception) { } // the listener was stopped
+        });
+        try { during(); }
+        finally
+        {
+            listener.Stop();
+            server = LessonServer.start(serverDir, "http://localhost:80");
+        }
     }
 
     /// <summary>A first start on empty data, with the server's sample data, waiting for the list.</summary>

@@ -115,7 +115,7 @@ public class MenuTests
     static string download_percentage() { return find<DownloadController>("DownloadController").percentageText.text; }
 
     [Fact]
-    public void downloadCancelStopAndEmptyFileList()
+    public void downloadCancelStopEmptyFileListAndFailedFiles()
     {
         start();
         clickItem(1, "downloadButton");
@@ -133,6 +133,18 @@ public class MenuTests
         clickItem(2, "downloadButton");
         until(() => box() != null);
         Assert.Equal("No file list is found!", box());
+
+        // A file that is not found, cut short, or of no told length fails the download.
+        foreach (string reply in new[] { "HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\n\r\n", "HTTP/1.1 200 OK\r\nContent-Length: 100\r\n\r\nshort", "HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n5\r\nshort\r\n0\r\n\r\n" })
+        {
+            run("click WarningModalBox confirmButton");
+            clickItem(1, "downloadButton");
+            until(() => box("ConfirmModalBox") != null);
+            withBareServer(reply, () => { run("click ConfirmModalBox confirmButton"); until(() => box() != null); });
+            Assert.Equal("Download failed!", box());
+            Assert.False(data.isLocaleExistInLocal(1));
+        }
+        Assert.Empty(Host.errors);
     }
 
     [Fact]

@@ -19,9 +19,12 @@ public class PlayerTests
         start();
         download();
         run("look 40 0 0");
+        // A reply that comes after the menu is left reaches none of its destroyed handlers.
+        find<TitleBarViewController>("TitleBar").refreshButton();
         clickItem(1, "playButton");
         until(() => Host.currentScene == "StartButtonScene");
-        run("wait 0.2");
+        run("wait 0.5");
+        Assert.Empty(items());
         Assert.False(active("StartButton1"));
         Assert.Equal(11, data.currentStageId);
         run("look 0 0 0");
@@ -111,6 +114,9 @@ public class PlayerTests
         Assert.Equal(new[] { "0", "1" }, data.answerList.Select(a => a.answer));
         Assert.All(data.answerList, a => Assert.Equal(306, a.playback_id));
         Assert.True(mainVideoPlaying);
+        // The control panel can pause while the answered question is still shown.
+        run("gaze Button_PlayOrPause 2.1");
+        Assert.False(mainVideoPlaying);
         run("wait 3.2");
         Assert.False(active("MC"));
     }
@@ -134,9 +140,12 @@ public class PlayerTests
     public void portalCloseButtonResumesTheVideo()
     {
         start();
+        // A portal may offer fewer than four stages.
+        editServerData(",\n       {\n        \"stage_id\": 15,\n        \"tn_id\": -1\n       }", "");
         download();
         enterStage(13);
         until(() => active("Portal"));
+        Assert.Equal(new[] { "Beach", "Reef", "Cave", "" }, new[] { "A", "B", "C", "D" }.Select(l => text("StageName_" + l)));
         Assert.False(mainVideoPlaying);
         run("gaze PortalCloseButton 2.1");
         Assert.False(active("Portal"));

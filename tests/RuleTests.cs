@@ -79,6 +79,9 @@ public class RuleTests
         Assert.Equal("f201", d.getFileListByLocaleId(2)[0].filename);
         d.removeLocalFileListItem(1);
         Assert.Null(d.getFileListByLocaleId(1));
+        // A locale without a file group has none of the files.
+        Assert.False(d.compareFileList(JsonMapper.ToObject("[{\"id\":102}]")));
+        Assert.Null(d.getFileDataByFileId(102));
     }
 
     [Fact]
@@ -118,6 +121,11 @@ public class RuleTests
         d.saveAnswerListToAnswerDict();
         Assert.Single(d.localAnswerList);
         Assert.Equal(2, d.localAnswerList[0].Count);
+        // A list that is not the saved one takes its place.
+        d.answerList = new List<AnswerData>(d.answerList) { new AnswerData(-1, 1, 11, 306, "2", "2026-12-14 10:02:00", "2026-12-14 09:59:00", -1, "") };
+        d.saveAnswerListToAnswerDict();
+        Assert.Single(d.localAnswerList);
+        Assert.Equal(3, d.localAnswerList[0].Count);
 
         d.flush();
         GameData restarted = bare();

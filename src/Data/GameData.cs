@@ -857,7 +857,7 @@ namespace Data
         public bool isFileExistInLocal(long fileId)
         {
             List<FileData> currentFileList = getFileListOfCurrentLocale();
-            for (int i = 0; i < currentFileList.Count; i++)
+            for (int i = 0; currentFileList != null && i < currentFileList.Count; i++)
             {
                 if (currentFileList[i].id == fileId)
                 {
@@ -895,7 +895,7 @@ namespace Data
         {
             List<FileData> currentFileList = getFileListOfCurrentLocale();
 
-            for (int i = 0; i < currentFileList.Count; i++)
+            for (int i = 0; currentFileList != null && i < currentFileList.Count; i++)
             {
                 if (currentFileList[i].id == fileId)
                 {
@@ -1149,7 +1149,7 @@ namespace Data
                 List<AnswerData> updateList = getAnswerListByLocaleId(currentLocaleId);
                 if (updateList != null)
                 {
-                    updateList = answerList;
+                    localAnswerList[localAnswerList.IndexOf(updateList)] = answerList;
                 }
                 else
                 {
@@ -1300,6 +1300,7 @@ namespace Data
                 if (localFileList[i][0].locale_id == localeId)
                 {
                     localFileList.Remove(localFileList[i]);
+                    i--;
                 }
             }
         }
