@@ -118,8 +118,8 @@ public class APIController : MonoBehaviour {
 		string json = Encoding.UTF8.GetString(bytes);
 		JsonData resultJson = JsonMapper.ToObject(json);
 		string cmd = Helper.Convertor.JSONData2String(resultJson["cmd"]);
-		string path = "POST_COMPLETED_" + cmd;
-		MessageDispatcher.SendMessageData(path, resultJson, 0);
+		string messageType = "POST_COMPLETED_" + cmd;
+		MessageDispatcher.SendMessageData(messageType, resultJson, 0);
 	}
 
 
@@ -127,8 +127,8 @@ public class APIController : MonoBehaviour {
 		string json = Encoding.UTF8.GetString(bytes);
 		JsonData resultJson = JsonMapper.ToObject(json);
 		string cmd = Helper.Convertor.JSONData2String(resultJson["cmd"]);
-		string path = "ALL_COMPLETED_" + cmd;
-		MessageDispatcher.SendMessageData(path, resultJson, 0);
+		string messageType = "ALL_COMPLETED_" + cmd;
+		MessageDispatcher.SendMessageData(messageType, resultJson, 0);
 	}
 
 

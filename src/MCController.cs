@@ -113,11 +113,11 @@ public class MCController : SuperPlaybackItem
         removeFromStage();
     }
 
-    bool isTextPhotoPathExist(JsonData payloadJsonData, string MC_Type)
+    bool isTextPhotoPathExist(JsonData payloadJsonData, string key)
     {
         for (int i = 0; i < payloadJsonData["ans_arr"].Count; i++)
         {
-            if (Convertor.JSONData2String(payloadJsonData["ans_arr"][i][MC_Type]).Length > 0)
+            if (Convertor.JSONData2String(payloadJsonData["ans_arr"][i][key]).Length > 0)
             {
                 return true;
             }

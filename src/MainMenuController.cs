@@ -116,8 +116,8 @@ public class MainMenuController : MonoBehaviour
         String jsonString = System.Text.Encoding.UTF8.GetString(bytes);
         LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(jsonString);
         String cmd = Helper.Convertor.JSONData2String(jsonData["cmd"]);
-        String delegateName = "PAGING_COMPLETED_" + cmd;
-        MessageDispatcher.SendMessageData(delegateName, jsonData, 0);
+        String messageType = "PAGING_COMPLETED_" + cmd;
+        MessageDispatcher.SendMessageData(messageType, jsonData, 0);
     }
 
     /// <summary>

@@ -129,8 +129,8 @@ public class PlaybackItemSpawner : MonoBehaviour {
                     playbackItemObject = Instantiate(Resources.Load("VoiceQuestion")) as GameObject;
                     if (playbackItemObject != null)
                     {
-                        VoiceQuestionController VoiceQuestionController = playbackItemObject.GetComponentInChildren<VoiceQuestionController>();
-                        VoiceQuestionController.initWithPlaybackData(playbackData);
+                        VoiceQuestionController voiceQuestionController = playbackItemObject.GetComponentInChildren<VoiceQuestionController>();
+                        voiceQuestionController.initWithPlaybackData(playbackData);
                     }
                     break;
                 }
@@ -150,8 +150,8 @@ public class PlaybackItemSpawner : MonoBehaviour {
                 playbackItemObject = Instantiate(Resources.Load("Teleport")) as GameObject;
                 if (playbackItemObject != null)
                 {
-                    TeleportController treasureController = playbackItemObject.GetComponentInChildren<TeleportController>();
-                    treasureController.initWithPlaybackData(playbackData);
+                    TeleportController teleportController = playbackItemObject.GetComponentInChildren<TeleportController>();
+                    teleportController.initWithPlaybackData(playbackData);
                 }
                 break;
             }

@@ -32,8 +32,8 @@ public class PortalCollider : SuperCollider
         }
         if (other.tag == "Portal")
         {
-            GameObject holderObject = other.gameObject.transform.Find("Portal_Slider").gameObject;
-            float value = forwardSlider(holderObject);
+            GameObject slider = other.gameObject.transform.Find("Portal_Slider").gameObject;
+            float value = forwardSlider(slider);
             // Only a full slider triggers the jump; the button name picks the slot in
             // stageIdArray.
             if (value == 1)
@@ -88,8 +88,8 @@ public class PortalCollider : SuperCollider
         }
         if (other.tag == "Portal")
         {
-            GameObject holderObject = other.gameObject.transform.Find("Portal_Slider").gameObject;
-            disableSlider(holderObject);
+            GameObject slider = other.gameObject.transform.Find("Portal_Slider").gameObject;
+            disableSlider(slider);
         }
         if (other.name == "PortalCloseButton")
         {

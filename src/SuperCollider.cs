@@ -12,49 +12,49 @@ public class SuperCollider :  MonoBehaviour {
     /// act when this returns 1. Assumes normalizedValue clamps at 1, so the exact comparison can
     /// succeed.
     /// </summary>
-    public float forwardSlider(string Slider)
+    public float forwardSlider(string sliderName)
     {
-        if (GameObject.Find(Slider).GetComponent<Slider>().normalizedValue == 1)
+        if (GameObject.Find(sliderName).GetComponent<Slider>().normalizedValue == 1)
         {
-            GameObject.Find(Slider).GetComponent<Slider>().normalizedValue = 0;
+            GameObject.Find(sliderName).GetComponent<Slider>().normalizedValue = 0;
         }
         else
         {
-            GameObject.Find(Slider).GetComponent<Slider>().normalizedValue += Time.deltaTime / 2;
+            GameObject.Find(sliderName).GetComponent<Slider>().normalizedValue += Time.deltaTime / 2;
         }
-        return GameObject.Find(Slider).GetComponent<Slider>().normalizedValue;
+        return GameObject.Find(sliderName).GetComponent<Slider>().normalizedValue;
     }
 
 
     /// <summary>
     /// Resets the slider if the named object exists. Does nothing when it is not found.
     /// </summary>
-    public void disableSlider(string Slider)
+    public void disableSlider(string sliderName)
     {
-        if (GameObject.Find(Slider) != null)
+        if (GameObject.Find(sliderName) != null)
         {
-            GameObject.Find(Slider).GetComponent<Slider>().normalizedValue = 0;
+            GameObject.Find(sliderName).GetComponent<Slider>().normalizedValue = 0;
         }
     }
 
-    public float forwardSlider(GameObject Slider_Type)
+    public float forwardSlider(GameObject slider)
     {
-        if (Slider_Type.GetComponent<Slider>().normalizedValue == 1)
+        if (slider.GetComponent<Slider>().normalizedValue == 1)
         {
-            Slider_Type.GetComponent<Slider>().normalizedValue = 0;
+            slider.GetComponent<Slider>().normalizedValue = 0;
         }
         else
         {
-            Slider_Type.GetComponent<Slider>().normalizedValue += Time.deltaTime / 2;
+            slider.GetComponent<Slider>().normalizedValue += Time.deltaTime / 2;
 
         }
-        return Slider_Type.GetComponent<Slider>().normalizedValue;
+        return slider.GetComponent<Slider>().normalizedValue;
     }
-    public void disableSlider(GameObject Slider_Type)
+    public void disableSlider(GameObject slider)
     {
-        if (Slider_Type != null)
+        if (slider != null)
         {
-            Slider_Type.GetComponent<Slider>().normalizedValue = 0;
+            slider.GetComponent<Slider>().normalizedValue = 0;
         }
     }
 
@@ -62,29 +62,29 @@ public class SuperCollider :  MonoBehaviour {
     /// Looks up the slider by name among the collider's child objects, so each button fills only
     /// its own slider.
     /// </summary>
-    public float forwardSlider(Collider collider, string Slider)
+    public float forwardSlider(Collider collider, string sliderName)
     {
-        if (collider.transform.Find(Slider).gameObject.GetComponent<Slider>().normalizedValue == 1)
+        if (collider.transform.Find(sliderName).gameObject.GetComponent<Slider>().normalizedValue == 1)
         {
-            collider.transform.Find(Slider).gameObject.GetComponent<Slider>().normalizedValue = 0;
+            collider.transform.Find(sliderName).gameObject.GetComponent<Slider>().normalizedValue = 0;
         }
         else
         {
-            collider.transform.Find(Slider).gameObject.GetComponent<Slider>().normalizedValue += Time.deltaTime / 2;
+            collider.transform.Find(sliderName).gameObject.GetComponent<Slider>().normalizedValue += Time.deltaTime / 2;
 
         }
-        return collider.transform.Find(Slider).gameObject.GetComponent<Slider>().normalizedValue;
+        return collider.transform.Find(sliderName).gameObject.GetComponent<Slider>().normalizedValue;
     }
 
     /// <summary>
     /// Throws if the collider has no child with this name. The check only guards against a missing
     /// Slider component.
     /// </summary>
-    public void disableSlider(Collider collider, string Slider)
+    public void disableSlider(Collider collider, string sliderName)
     {
-        if (collider.transform.Find(Slider).gameObject.GetComponent<Slider>() != null)
+        if (collider.transform.Find(sliderName).gameObject.GetComponent<Slider>() != null)
         {
-            collider.transform.Find(Slider).gameObject.GetComponent<Slider>().normalizedValue = 0;
+            collider.transform.Find(sliderName).gameObject.GetComponent<Slider>().normalizedValue = 0;
         }
     }
 

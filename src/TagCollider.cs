@@ -40,10 +40,10 @@ public class TagCollider : SuperCollider {
     
     void Start()
     {
-        GameObject dataObject = GameObject.Find("SceneManager");
-        if (dataObject != null)
+        GameObject sceneManagerObject = GameObject.Find("SceneManager");
+        if (sceneManagerObject != null)
         {
-            this.sceneManager = dataObject.GetComponent<SceneManager>();
+            this.sceneManager = sceneManagerObject.GetComponent<SceneManager>();
         }
 
         GameObject playerObject = GameObject.Find("Player");

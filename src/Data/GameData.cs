@@ -1027,17 +1027,17 @@ namespace Data
         public Sprite pathToSprite (string path, Sprite defaultSprite, long playbackId)
         {
             Texture2D loadTexture = null;
-            byte[] Bytes = null;
+            byte[] bytes = null;
 
             // find thumbnail that exist in local storage
             if (File.Exists(Application.persistentDataPath + "/localeFiles/" + currentLocaleId + "/" + path))
             {
-                Bytes = File.ReadAllBytes(Application.persistentDataPath + "/localeFiles/" + currentLocaleId + "/" + path);
+                bytes = File.ReadAllBytes(Application.persistentDataPath + "/localeFiles/" + currentLocaleId + "/" + path);
 
                 // The 1024x1024 size only sets up the object. LoadImage resizes the texture to the
                 // real image, so the sprite rect below uses the loaded width and height.
                 loadTexture = new Texture2D(1024, 1024);
-                loadTexture.LoadImage(Bytes);
+                loadTexture.LoadImage(bytes);
                 // A Texture2D is a Unity object that is not freed by garbage collection alone, so
                 // each one is kept under its playbackId until clearTextureTrash destroys it.
                 dumpTextureToList(playbackId, loadTexture);
