@@ -200,7 +200,7 @@ public class DownloadController : MonoBehaviour {
 	}
 
 	private void OnDownloadFileProgress(IMessage rMessage) {
-		downloadedPercentage = (((float)downloadWorker.bytesLoaded + (float)downloadedBytes)/(float)totalFileSize)*100;
+		downloadedPercentage = (((float)downloadWorker.bytesLoaded + downloadedBytes)/totalFileSize)*100;
 		percentageText.text = ((int)downloadedPercentage).ToString() + "%";
 		progressBar.fillAmount = downloadedPercentage/100;
 

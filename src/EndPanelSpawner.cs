@@ -27,17 +27,17 @@ public class EndPanelSpawner : MonoBehaviour
         //spawn by cases
         if (isLast || isLastWithMedia)
         {
-            control = Instantiate(endControlPanel) as GameObject;
+            control = Instantiate(endControlPanel);
         }
         else
         {
             if (gameData.getStageDataOfCurrent().allow_enter_next_stage <= 0)
             {
-                control = Instantiate(replayControlPanel) as GameObject;
+                control = Instantiate(replayControlPanel);
             }
             else
             {
-                control = Instantiate(continueControlPanel) as GameObject;
+                control = Instantiate(continueControlPanel);
                 // The path Background, DialogueBackground, Dialogue must exist in the continue
                 // panel prefab.
                 control.transform.Find("Background").Find("DialogueBackground").Find("Dialogue").GetComponent<UnityEngine.UI.Text>().text = getNextStageName(); //change next stage name

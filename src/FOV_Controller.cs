@@ -18,7 +18,7 @@ public class FOV_Controller : MonoBehaviour {
 		}
 
 		if(GetComponent<Camera>().fieldOfView == 60){
-			GetComponent<Camera>().fieldOfView = (float)this.gameData.FOV;
+			GetComponent<Camera>().fieldOfView = this.gameData.FOV;
 		}
 
 

@@ -172,7 +172,7 @@ public class SubmissionController : MonoBehaviour {
 			WWWForm postForm = new WWWForm();
 			postForm.AddField("locale_id", (int)localeId);
 			postForm.AddField("user_id", -1);
-			postForm.AddBinaryData("selectedFile", recordingFile.bytes, "" + "ccheers.wav");
+			postForm.AddBinaryData("selectedFile", recordingFile.bytes, "ccheers.wav");
 			UCSS.HTTP.PostForm("http://uploads.example/api/upload.php", postForm, OnTestCompleted, Config.OnHTTPError, Config.OnHTTPTimeout, 10);
 	}
 
