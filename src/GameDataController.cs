@@ -126,8 +126,7 @@ public class GameDataController : MonoBehaviour
             return;
         }
 
-        List<Data.LocaleData> tmpLocaleList = new List<Data.LocaleData>(addLocaleDataToTmpList(remoteLocaleListJsonData));
-        gameData.allLocaleList = new List<Data.LocaleData>(tmpLocaleList);
+        gameData.allLocaleList = addLocaleDataToTmpList(remoteLocaleListJsonData);
     }
 
     /// <summary>
@@ -144,8 +143,7 @@ public class GameDataController : MonoBehaviour
             return;
         }
 
-        List<Data.LocaleData> tmpLocaleList = new List<Data.LocaleData>(addLocaleDataToTmpList(remoteLocaleListJsonData));
-        gameData.newLocaleList = new List<Data.LocaleData>(tmpLocaleList);
+        gameData.newLocaleList = addLocaleDataToTmpList(remoteLocaleListJsonData);
 
         gameData.displayLocaleList.AddRange(gameData.newLocaleList);
         // remoteLocaleList is a separate copy of the shown list, so changes to one do not touch
@@ -170,8 +168,7 @@ public class GameDataController : MonoBehaviour
             return;
         }
 
-        List<Data.LocaleData> tmpLocaleList = new List<Data.LocaleData>(addLocaleDataToTmpList(remoteLocaleListJsonData));
-        gameData.goodLocaleList = new List<Data.LocaleData>(tmpLocaleList);
+        gameData.goodLocaleList = addLocaleDataToTmpList(remoteLocaleListJsonData);
 
         String newJsonData = LitJson.JsonMapper.ToJson(gameData.searchData);
         APIController.POSTRequest("get_locale_list", newJsonData);
@@ -201,7 +198,7 @@ public class GameDataController : MonoBehaviour
         }
 
         //Receive and prepare latest data set.
-        List<Data.LocaleData> tmpLocaleList = new List<Data.LocaleData>(addLocaleDataToTmpList(remoteLocaleListJsonData));
+        List<Data.LocaleData> tmpLocaleList = addLocaleDataToTmpList(remoteLocaleListJsonData);
         gameData.displayLocaleList = new List<Data.LocaleData>();
         gameData.displayLocaleList.AddRange(gameData.goodLocaleList);
         gameData.displayLocaleList.AddRange(tmpLocaleList);

@@ -61,8 +61,7 @@ public class SceneManager : MonoBehaviour
 
     public void toCurrentStageScene()
     {
-        long currentStageId = gameData.currentStageId;
-        changeSceneByStageId(currentStageId);
+        changeSceneByStageId(gameData.currentStageId);
     }
 
     public void toEntryStageScene()

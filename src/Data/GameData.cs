@@ -205,12 +205,6 @@ namespace Data
         {
             LocaleData downloadedLocaleData = getRemoteLocaleDataFromAllByLocaleId(currentLocaleId);
 
-            if (downloadedLocaleData == null)
-            {
-                // Returns with no change when the current locale is not in allLocaleList.
-                return;
-            }
-
             if (downloadedLocaleData != null)
             {
                 if (!isLocaleExistInLocal(downloadedLocaleData.id))
@@ -518,7 +512,6 @@ namespace Data
         public long getNextStageIdWithMediaById(long stageId)
         {
             long result = -1;
-            int nextIndex = -1;
 
             List<StageData> stageList = getStageListOfCurrentLocale();
 
@@ -528,10 +521,7 @@ namespace Data
                 {
                     if (stageList[i].id == stageId)
                     {
-                        nextIndex = i;
-                        nextIndex++; // next index
-
-                        for (int j = nextIndex; j < stageList.Count; j++) // find media available stage list indext
+                        for (int j = i + 1; j < stageList.Count; j++) // find media available stage list indext
                         {
                             if (isMediaReady(stageList[j].id))
                             {
@@ -1046,8 +1036,7 @@ namespace Data
 
             if (loadTexture != null)
             {               
-                Sprite wrappedSprite = Sprite.Create(loadTexture, new Rect(0, 0, loadTexture.width, loadTexture.height), new Vector2(0.5f, 0.5f));
-                return wrappedSprite;
+                return Sprite.Create(loadTexture, new Rect(0, 0, loadTexture.width, loadTexture.height), new Vector2(0.5f, 0.5f));
             }
             else
             {
